@@ -9,7 +9,6 @@ using Teldevex.Galrivik.BaseLayer.GalrivikForms;
 using Teldevex.Galrivik.DomainLayer.Forest.SpeciesClass;
 using Teldevex.Galrivik.DomainLayer.Applications;
 using Teldevex.Galrivik.DomainLayer.ResultHandling;
-using Teldevex.Galrivik.DomainLayer.ManagementPrograms.UI;
 
 namespace Teldevex.Galrivik.ApplicationLayer.StandVis
 {

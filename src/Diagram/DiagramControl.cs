@@ -3,12 +3,10 @@ using Teldevex.Galrivik.BaseLayer.ConfigurationHandling;
 using Teldevex.Galrivik.DomainLayer.Forest;
 using Teldevex.Galrivik.DomainLayer.Forest.SpeciesClass;
 using Teldevex.Galrivik.DomainLayer.ProjectHandling;
-using Teldevex.Galrivik.DomainLayer.ReportHandling;
 using Teldevex.Galrivik.BaseLayer.Reflection;
 using Teldevex.Galrivik.DomainLayer.CommonForestModels;
 using Teldevex.Galrivik.DomainLayer.Diagram;
 using Teldevex.Galrivik.DomainLayer.StandVis.TreatmentHandling;
-using MultiLang;
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;
@@ -198,7 +196,7 @@ namespace Teldevex.Galrivik.ApplicationLayer.StandVis.Diagram {
                     } else if (_diagram.YAxisColumns[0].Property.Name == "NoOfStems") {
                         yAxisColumn = new Column(typeof(Tree).GetProperty("StemsArray"), null, TreatmentUnitResultType.UsersChoise);
                     } else {
-                        throw new GalrivikConfigurationErrorException(ml.ml_string(103, "The column cannot be used  in a classdiagram"));
+                        throw new GalrivikConfigurationErrorException(Localizer.ml_string(103, "The column cannot be used  in a classdiagram"));
                     }
                 }
                 PropertyInfo piY = yAxisColumn.Property;
@@ -499,9 +497,9 @@ namespace Teldevex.Galrivik.ApplicationLayer.StandVis.Diagram {
                 itmPrev.Text = "Previous Period";
                 itmPrev.Click += new System.EventHandler(this.itmPrev_Click);
                 ToolStripMenuItem itmNext = new ToolStripMenuItem();
-                itmNext.Name = ml.ml_string(28, "Next Period");
-                itmNext.Tag = ml.ml_string(28, "Next Period");
-                itmNext.Text = ml.ml_string(28, "Next Period");
+                itmNext.Name = Localizer.ml_string(28, "Next Period");
+                itmNext.Tag = Localizer.ml_string(28, "Next Period");
+                itmNext.Text = Localizer.ml_string(28, "Next Period");
                 itmNext.Click += new System.EventHandler(this.itmNext_Click);
 
                 // Stepping is bounded to periods 0 through the unit's current period. MovePrev and
@@ -517,7 +515,7 @@ namespace Teldevex.Galrivik.ApplicationLayer.StandVis.Diagram {
                 menuStrip.Items.Add(new ToolStripSeparator());
 
                 ToolStripMenuItem itmCopySeries = new ToolStripMenuItem();
-                itmCopySeries.Text = ml.ml_string(92, "Save last data series"); //Save last data series;
+                itmCopySeries.Text = Localizer.ml_string(92, "Save last data series"); //Save last data series;
                 itmCopySeries.Click += new System.EventHandler(this.itmCopySeries_Click);
                 menuStrip.Items.Add(itmCopySeries);
 
@@ -525,13 +523,13 @@ namespace Teldevex.Galrivik.ApplicationLayer.StandVis.Diagram {
                 if (zedGraphControl1.GraphPane.CurveList.Count > 1 || _onlyCopiedSeries) {
                     if (!_onlyCopiedSeries) {
                         ToolStripMenuItem itmClearSeries = new ToolStripMenuItem();
-                        itmClearSeries.Text = ml.ml_string(93, "Clears all saved data series"); //Clears all saved data series;
+                        itmClearSeries.Text = Localizer.ml_string(93, "Clears all saved data series"); //Clears all saved data series;
                         itmClearSeries.Click += new System.EventHandler(this.itmClearSeries_Click);
                         menuStrip.Items.Add(itmClearSeries);
                     }
 
                     ToolStripMenuItem itmShowOnlyCopiedSeries = new ToolStripMenuItem();
-                    itmShowOnlyCopiedSeries.Text = _onlyCopiedSeries ? ml.ml_string(94, "Show all data series") : ml.ml_string(95, "Show only copied data series"); //Show only copied data series/ Show all data series;
+                    itmShowOnlyCopiedSeries.Text = _onlyCopiedSeries ? Localizer.ml_string(94, "Show all data series") : Localizer.ml_string(95, "Show only copied data series"); //Show only copied data series/ Show all data series;
                     itmShowOnlyCopiedSeries.Click += new System.EventHandler(this.itmShowOnlyCopiedSeries_Click);
                     menuStrip.Items.Add(itmShowOnlyCopiedSeries);
                 }

@@ -1,0 +1,35 @@
+using System.ComponentModel;
+using System.Xml.Serialization;
+using Teldevex.Galrivik.DomainLayer.Forest;
+
+namespace Teldevex.Galrivik.DomainLayer.CommonForestModels
+{
+	/// <summary>
+	/// The state of the stand at a point of a period.
+	/// </summary>
+	[TreatmentUnitResult("Stand")]
+	public class StandStateData
+	{
+		[Description("Standing volume over bark"), Unit("m3sk/ha"), NumberOfDecimals(1)]
+		public SpeciesCollection Volume { get; set; }
+
+		[DisplayName("Stems"), Description("Number of stems"), Unit("st/ha"), NumberOfDecimals(0)]
+		public SpeciesCollection NoOfStems { get; set; }
+
+		[XmlAttribute, DisplayName("Basal area"), Unit("m2/ha"), NumberOfDecimals(2)]
+		public double BasalArea { get; set; }
+
+		[XmlIgnore, DisplayName("Mean height"), Description("Basal area weighted mean height"), Unit("m"), NumberOfDecimals(1)]
+		public double? MeanHeight { get; set; }
+
+		/// <summary>
+		/// The file's form of <see cref="MeanHeight"/>; absent when unknown.
+		/// </summary>
+		[XmlAttribute("MeanHeight"), Browsable(false)]
+		public string MeanHeightText
+		{
+			get { return MeanHeight.HasValue ? System.Xml.XmlConvert.ToString(MeanHeight.Value) : null; }
+			set { MeanHeight = value == null ? (double?)null : System.Xml.XmlConvert.ToDouble(value); }
+		}
+	}
+}
