@@ -84,7 +84,12 @@ namespace Teldevex.Galrivik.ApplicationLayer.StandVis
 			GetControl getControl = delegate
 			{
 				TablePanel panel = new TablePanel(_treatmentManager);
-				menuStrip.Items.AddRange(panel.GetMainMenuItems());
+				// The items leave the panel's hidden strip first: Mono does not move them on Add.
+				foreach (ToolStripItem item in panel.GetMainMenuItems())
+				{
+					item.Owner.Items.Remove(item);
+					menuStrip.Items.Add(item);
+				}
 				return panel;
 			};
 			new OpenTabPageCommand(tabbedGroups, Resources.TablePageName, getControl, true, false).Do();

@@ -118,6 +118,7 @@ namespace Teldevex.Galrivik.ApplicationLayer.StandVis.Table
 		/// </summary>
         protected override void Dispose(bool disposing)
         {
+            _projectService.ActiveProjectChanged -= _projectService_ActiveProjectChanged;
             if (_treatmentManager != null)
             {
                 _treatmentManager.TreatmentUnitChanged -= manager_TreatmentUnitChanged;
