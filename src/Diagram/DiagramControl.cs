@@ -188,12 +188,11 @@ namespace Teldevex.Galrivik.ApplicationLayer.StandVis.Diagram {
             for (int colI = 0; colI < _diagram.YAxisColumns.Count; colI++) {
                 Column yAxisColumn = _diagram.YAxisColumns[colI];
                 if (_diagram.SupportsClasses()) {
-                    // Only the first Y column decides the class property, so every column in a
-                    // class diagram plots the same per-tree array. Any property other than Volume
-                    // or NoOfStems is rejected.
-                    if (_diagram.YAxisColumns[0].Property.Name == "Volume") {
+                    // Each column plots its own per-tree array: Volume the trees' volumes,
+                    // NoOfStems their stems. Any other property is rejected.
+                    if (yAxisColumn.Property.Name == "Volume") {
                         yAxisColumn = new Column(typeof(Tree).GetProperty("VolumeArray"), null, TreatmentUnitResultType.UsersChoise);
-                    } else if (_diagram.YAxisColumns[0].Property.Name == "NoOfStems") {
+                    } else if (yAxisColumn.Property.Name == "NoOfStems") {
                         yAxisColumn = new Column(typeof(Tree).GetProperty("StemsArray"), null, TreatmentUnitResultType.UsersChoise);
                     } else {
                         throw new GalrivikConfigurationErrorException(Localizer.ml_string(103, "The column cannot be used  in a classdiagram"));

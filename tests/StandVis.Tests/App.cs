@@ -51,6 +51,9 @@ namespace StandVis.Tests
 			{
 				ExceptionDispatchInfo.Capture(ex.InnerException).Throw();
 			}
+			// Windows the main window owned (e.g. the diagram list) are left open by Mono.
+			foreach (Form form in Application.OpenForms.Cast<Form>().ToList())
+				form.Dispose();
 			if (error != null)
 				ExceptionDispatchInfo.Capture(error).Throw();
 		}

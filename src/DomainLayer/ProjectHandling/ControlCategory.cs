@@ -15,7 +15,7 @@ namespace Teldevex.Galrivik.DomainLayer.ProjectHandling
 		[XmlAttribute]
 		public ControlCategoryType Type { get; set; }
 
-		[XmlElement(typeof(SpeciesClassControlTable))]
+		[XmlElement("SpeciesClassControlTable", typeof(SpeciesClassControlTable))]
 		public List<ControlTable> ControlTables { get; set; } = new List<ControlTable>();
 
 		[XmlIgnore]

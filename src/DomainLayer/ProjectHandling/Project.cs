@@ -33,7 +33,7 @@ namespace Teldevex.Galrivik.DomainLayer.ProjectHandling
 		[XmlElement("ControlCategory")]
 		public List<ControlCategory> ControlCategories { get; set; } = new List<ControlCategory>();
 
-		[XmlElement(typeof(UserResultDefinition))]
+		[XmlElement("UserResultDefinition", typeof(UserResultDefinition))]
 		public List<object> Items { get; set; } = new List<object>();
 
 		/// <summary>

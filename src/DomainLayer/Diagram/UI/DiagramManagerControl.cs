@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Windows.Forms;
 
+using Teldevex.Galrivik.BaseLayer.ConfigurationHandling;
 using Teldevex.Galrivik.BaseLayer.Services;
 using Teldevex.Galrivik.DomainLayer.ProjectHandling;
 
@@ -105,8 +106,16 @@ namespace Teldevex.Galrivik.DomainLayer.Diagram.UI
 			}
 
 			lblMessage.Text = "";
-			if (ViewDiagram != null)
-				ViewDiagram(this, new DiagramManagerControlEventArgs(selected));
+			try
+			{
+				if (ViewDiagram != null)
+					ViewDiagram(this, new DiagramManagerControlEventArgs(selected));
+			}
+			catch (GalrivikConfigurationErrorException ex)
+			{
+				// A diagram its configuration cannot draw opens no page: the error says why.
+				lblMessage.Text = ex.Message;
+			}
 		}
 
 		private void InitializeComponent()
