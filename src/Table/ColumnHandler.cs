@@ -40,9 +40,9 @@ namespace Teldevex.Galrivik.ApplicationLayer.StandVis.Table
 			if ( ( asmName.Length == 0 ) || ( typName.Length == 0 ) || ( propNam.Length == 0 ) )
 				return null;
 
-			Assembly asm = Assembly.Load( asmName );
-			if ( asm == null )
-				return null;
+			Assembly asm;
+			try { asm = Assembly.Load( asmName ); }
+			catch ( System.IO.IOException ) { return null; } // not found, or not loadable
 
 			Type typ = asm.GetType( typName, false );
 			if ( typ == null )
@@ -208,7 +208,6 @@ namespace Teldevex.Galrivik.ApplicationLayer.StandVis.Table
 
 			if (o == null)
 			{
-				r[FullName] = DBNull.Value;
 				return;
 			}
 			object obj;
@@ -219,13 +218,11 @@ namespace Teldevex.Galrivik.ApplicationLayer.StandVis.Table
 			}
 			catch (Exception)
 			{
-				r[FullName] = DBNull.Value;
 				return;
 			}
 
 			if ( obj == null )
 			{
-				r[FullName] = DBNull.Value;
 				return;
 			}
 			

@@ -310,8 +310,7 @@ namespace Teldevex.Galrivik.ApplicationLayer.StandVis.Table
         // (Uses last results and treatment unit)
         public void LoadData()
 		{
-			// Reuses the last results. It does nothing until a treatment unit has been loaded
-			// once.
+			// Reuses the last results. It does nothing while no treatment unit is shown.
 			if (_treatmentUnit != null)
 				LoadData(_results, _treatmentUnit);
 		}
@@ -389,11 +388,13 @@ namespace Teldevex.Galrivik.ApplicationLayer.StandVis.Table
             for (int i = 0; i < nMultiRowsPerPeriod.Length; ++i)
                 if (nMultiRowsPerPeriod[i] == 0) nMultiRowsPerPeriod[i] = 1;
 
+            var rowColumns = new List<ColumnHandler>(); // the column behind each table row
             foreach (var column in _columns)
             {
                 //We don't want the terminal values here
                 if (column.Property == typeof(ValueData).GetProperty("TerminalValue")) continue;
                 column.AddColumnHeader(table.Columns, _project, t);
+                while (rowColumns.Count < table.Columns.Count - 1) rowColumns.Add(column);
             }
 
             if (t != null)
@@ -483,12 +484,10 @@ namespace Teldevex.Galrivik.ApplicationLayer.StandVis.Table
 
             //Tooltips
             int rowNo = 0;
-            // Rows are assumed to follow _columns one to one, in the same order as the transposed
-            // table. rowNo advances for every column, so this loop also counts the terminal value
-            // column that was skipped above.
-            for (int i = 0; i < _columns.Count; i++)
+            // Rows follow rowColumns: terminal values have no row, species class data one per group.
+            for (int i = 0; i < rowColumns.Count; i++)
             { 
-                ColumnHandler column = _columns[i];
+                ColumnHandler column = rowColumns[i];
 
                 var standRegisterColumnAlias =
                     (StandRegisterColumnAliasAttribute)Attribute.GetCustomAttribute(column.Property, typeof(StandRegisterColumnAliasAttribute));
@@ -513,7 +512,8 @@ namespace Teldevex.Galrivik.ApplicationLayer.StandVis.Table
 
                 //Cell 0-1 Result type/Variable
                 dataGridView1.Rows[rowNo].Cells[0].Value = column.ResultTypeName;
-                dataGridView1.Rows[rowNo].Cells[1].Value = column.Name;
+                if ((string)dataGridView1.Rows[rowNo].Cells[1].Value == column.FullName) // species class rows keep their group name
+                    dataGridView1.Rows[rowNo].Cells[1].Value = column.Name;
 
                 //Cell 2 is found by "InsertColumn(2..."-> "Unit".
 
@@ -629,9 +629,9 @@ namespace Teldevex.Galrivik.ApplicationLayer.StandVis.Table
 			dataGridView1.Columns.Clear();
             // Nothing is loaded until both a treatment unit and a project exist. The grid is
             // always cleared first, so a missing unit or project leaves it empty.
-            if (_treatmentManager.TreatmentUnit != null && _project != null)
+            _treatmentUnit = _treatmentManager.TreatmentUnit;
+            if (_treatmentUnit != null && _project != null)
             {
-                _treatmentUnit = _treatmentManager.TreatmentUnit;
                 // A copy of the results is used, limited to the expected result types.
                 _results = _treatmentManager.TreatmentUnit.CopyResults(_treatmentManager.GetExpectedResultTypes());
                 if (_results != null)

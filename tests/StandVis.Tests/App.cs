@@ -36,7 +36,7 @@ namespace StandVis.Tests
 		public static void Run(string[] args, Action<MainForm> whileShown)
 		{
 			Exception error = null;
-			When<MainForm>(mf =>
+			Timer waiting = When<MainForm>(mf =>
 			{
 				try { whileShown(mf); }
 				catch (Exception ex) { error = ex; }
@@ -51,6 +51,7 @@ namespace StandVis.Tests
 			{
 				ExceptionDispatchInfo.Capture(ex.InnerException).Throw();
 			}
+			waiting.Dispose();
 			// Windows the main window owned (e.g. the diagram list) are left open by Mono.
 			foreach (Form form in Application.OpenForms.Cast<Form>().ToList())
 				form.Dispose();
@@ -61,7 +62,7 @@ namespace StandVis.Tests
 		/// <summary>
 		/// Runs the action once a visible form of type T shows, e.g. to answer a modal dialog.
 		/// </summary>
-		public static void When<T>(Action<T> action) where T : Form
+		public static Timer When<T>(Action<T> action) where T : Form
 		{
 			Timer timer = new Timer { Interval = 50 };
 			timer.Tick += delegate
@@ -73,6 +74,7 @@ namespace StandVis.Tests
 				action(form);
 			};
 			timer.Start();
+			return timer;
 		}
 
 		public static T Find<T>(Control parent, string name = null) where T : Control
@@ -98,6 +100,29 @@ namespace StandVis.Tests
 				items = (item as ToolStripDropDownItem)?.DropDownItems;
 			}
 			return item;
+		}
+
+		public static T Field<T>(object o, string name)
+		{
+			return (T)typeof(FileDialog).GetField(name, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(o);
+		}
+
+		/// <summary>
+		/// Answers the next file dialog: types the file name the function gives and presses
+		/// Open/Save, or presses Cancel for null.
+		/// </summary>
+		public static void AnswerFileDialog(Func<FileDialog, string> answer)
+		{
+			Type form = typeof(CommonDialog).GetNestedType("DialogForm", BindingFlags.NonPublic);
+			Action<Form> act = f =>
+			{
+				FileDialog d = (FileDialog)form.GetField("owner", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(f);
+				string name = answer(d);
+				if (name != null)
+					Field<ComboBox>(d, "fileNameComboBox").Text = name;
+				Field<Button>(d, name == null ? "cancelButton" : "openSaveButton").PerformClick();
+			};
+			typeof(App).GetMethod("When").MakeGenericMethod(form).Invoke(null, new object[] { act });
 		}
 	}
 }

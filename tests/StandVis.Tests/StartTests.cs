@@ -77,11 +77,11 @@ namespace StandVis.Tests
 				int periods = grid.Columns.Count;
 
 				ToolStripItem open = App.MenuItem(mf.MainMenuStrip, "File", "Open project...");
-				AnswerFileDialog(d => null);
+				App.AnswerFileDialog(d => null);
 				Assert.Null(Answer(open.PerformClick));
 				Assert.Same(first, projects.ActiveProject);
 
-				AnswerFileDialog(d => App.Data("Stand.xml"));
+				App.AnswerFileDialog(d => App.Data("Stand.xml"));
 				Assert.Null(Answer(open.PerformClick));
 				Assert.Equal(App.Data("Stand.xml"), projects.ActiveProject.FileName);
 				Assert.Contains("Pine volume", diagrams.Items.Cast<string>());
@@ -182,11 +182,6 @@ namespace StandVis.Tests
 			return file;
 		}
 
-		private static T Field<T>(object o, string name)
-		{
-			return (T)typeof(FileDialog).GetField(name, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(o);
-		}
-
 		/// <summary>
 		/// Runs the action, closing each ErrorDialog that shows meanwhile (the last message is
 		/// returned) and, when mainFormShown is given, each main window.
@@ -214,36 +209,18 @@ namespace StandVis.Tests
 		}
 
 		/// <summary>
-		/// Answers the next file dialog: types the file name the function gives and presses
-		/// Open/Save, or presses Cancel for null.
-		/// </summary>
-		private static void AnswerFileDialog(Func<FileDialog, string> answer)
-		{
-			Type form = typeof(CommonDialog).GetNestedType("DialogForm", BindingFlags.NonPublic);
-			Action<Form> act = f =>
-			{
-				FileDialog d = (FileDialog)form.GetField("owner", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(f);
-				string name = answer(d);
-				if (name != null)
-					Field<ComboBox>(d, "fileNameComboBox").Text = name;
-				Field<Button>(d, name == null ? "cancelButton" : "openSaveButton").PerformClick();
-			};
-			typeof(App).GetMethod("When").MakeGenericMethod(form).Invoke(null, new object[] { act });
-		}
-
-		/// <summary>
 		/// Runs File → Save tree list… into a new file; the dialog's folder, file name box and
 		/// title go to shown.
 		/// </summary>
 		private static string[] SaveTreeList(MainForm mf, string[] shown)
 		{
 			string file = TempFile("Out.txt", null);
-			AnswerFileDialog(d =>
+			App.AnswerFileDialog(d =>
 			{
 				if (shown != null)
 				{
 					shown[0] = d.InitialDirectory;
-					shown[1] = Field<ComboBox>(d, "fileNameComboBox").Text;
+					shown[1] = App.Field<ComboBox>(d, "fileNameComboBox").Text;
 					shown[2] = d.Title;
 				}
 				return file;

@@ -19,17 +19,7 @@ namespace Teldevex.Galrivik.DomainLayer.CommonForestModels
 		[XmlAttribute, DisplayName("Basal area"), Unit("m2/ha"), NumberOfDecimals(2)]
 		public double BasalArea { get; set; }
 
-		[XmlIgnore, DisplayName("Mean height"), Description("Basal area weighted mean height"), Unit("m"), NumberOfDecimals(1)]
+		[DisplayName("Mean height"), Description("Basal area weighted mean height"), Unit("m"), NumberOfDecimals(1)]
 		public double? MeanHeight { get; set; }
-
-		/// <summary>
-		/// The file's form of <see cref="MeanHeight"/>; absent when unknown.
-		/// </summary>
-		[XmlAttribute("MeanHeight"), Browsable(false)]
-		public string MeanHeightText
-		{
-			get { return MeanHeight.HasValue ? System.Xml.XmlConvert.ToString(MeanHeight.Value) : null; }
-			set { MeanHeight = value == null ? (double?)null : System.Xml.XmlConvert.ToDouble(value); }
-		}
 	}
 }
