@@ -41,8 +41,15 @@ namespace Teldevex.Galrivik.ApplicationLayer.StandVis.Table
 				return null;
 
 			Assembly asm;
-			try { asm = Assembly.Load( asmName ); }
-			catch ( System.IO.IOException ) { return null; } // not found, or not loadable
+			try
+			{
+				asm = Assembly.Load( asmName );
+			}
+			catch ( System.IO.IOException )
+			{
+				// Not found, or not loadable.
+				return null;
+			}
 
 			Type typ = asm.GetType( typName, false );
 			if ( typ == null )
