@@ -75,7 +75,7 @@ namespace Teldevex.Galrivik.ApplicationLayer.StandVis
 		private void followProject()
 		{
 			Project project = (Project)_projectService.ActiveProject;
-			_treatmentManager.TreatmentUnit = project != null && project.TreatmentUnits.Count > 0 ? project.TreatmentUnits[0] : null;
+			_treatmentManager.TreatmentUnit = ProjectStatusHandler.ProjectHasTreatmentUnit(project) ? project.TreatmentUnits[0] : null;
 			_visualForest = _treatmentManager.TreatmentUnit == null ? null : new VisualForest(_treatmentManager.TreatmentUnit);
 		}
 
