@@ -510,7 +510,8 @@ namespace Teldevex.Galrivik.ApplicationLayer.StandVis.Diagram {
                 menuStrip.Items.Add(itmPrev);
                 menuStrip.Items.Add(itmNext);
             }
-            if (copySeriesAllowed()) {
+            // Saving needs a last series: a diagram without data has no curve to save.
+            if (copySeriesAllowed() && zedGraphControl1.GraphPane.CurveList.Count > 0) {
                 menuStrip.Items.Add(new ToolStripSeparator());
 
                 ToolStripMenuItem itmCopySeries = new ToolStripMenuItem();
@@ -607,9 +608,8 @@ namespace Teldevex.Galrivik.ApplicationLayer.StandVis.Diagram {
             int numCurves = curveList.Count;
             CurveItem current = curveList[numCurves - 1];
             CopySeriesDialog csd = new CopySeriesDialog();
-            // The suggested colour comes from the curve count, so more than 19 curves would index
-            // past the 20 colours.
-            csd.SeriesColor = _colors[numCurves];
+            // The suggested colour comes from the curve count, starting over after the 20 colours.
+            csd.SeriesColor = _colors[numCurves % _colors.Length];
             csd.SeriesName = current.Label.Text;
             if (csd.ShowDialog() == DialogResult.OK) {
                 if (current.IsBar) {

@@ -162,6 +162,7 @@ public class DiagramSelection : Teldevex.Galrivik.BaseLayer.GalrivikForms.Galriv
 	{
 		if (disposing)
 		{
+			_projectService.ActiveProjectChanged -= new System.EventHandler(this._projectService_ActiveProjectChanged);
 			if (components != null)
 			{
 				components.Dispose();

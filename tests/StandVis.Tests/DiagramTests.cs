@@ -137,13 +137,15 @@ namespace StandVis.Tests
 			{
 				DiagramSelection sel = Selection(mf);
 				Open(Load(p => { p.TreatmentUnits.Clear(); p.Diagrams.RemoveRange(1, 3); }));
-				Assert.Equal(new object[] { "Pine volume" }, App.Find<CheckedListBox>(sel).Items.Cast<object>());
+				CheckedListBox list = App.Find<CheckedListBox>(sel);
+				Assert.Equal(new object[] { "Pine volume" }, list.Items.Cast<object>());
 				Assert.Empty(View(mf, sel, 0));
 				Assert.Contains("Diagrams need a project with a treatment unit.", Texts(sel));
-				// The closed window still hears of project changes (it never unsubscribes); that
-				// must not throw, nor must the close of the main window with a selection open.
+				// The closed window no longer follows project changes; nor must the close of the
+				// main window with a selection open throw.
 				sel.Close();
 				Open(Project.Load(Stand[0]));
+				Assert.Single(list.Items);
 				Selection(mf);
 			});
 		}
@@ -241,6 +243,13 @@ namespace StandVis.Tests
 				Assert.Equal("Plan A" + Pine.Substring(11) + " | " + Pine, Curves(c));
 				Click(c, "Clears all saved data series");
 				Assert.Equal(Pine, Curves(c));
+				// Past the 20 colours the suggestions start over.
+				for (int i = 1; i <= 20; i++)
+				{
+					App.When<CopySeriesDialog>(d => { offered = d.SeriesColor.Name; d.AcceptButton.PerformClick(); });
+					Click(c, "Save last data series");
+				}
+				Assert.Equal("Green", offered);
 			});
 		}
 
@@ -302,6 +311,8 @@ namespace StandVis.Tests
 			DiagramDefinition xColumn = Def(ChartType.LineChart, Period, Col("BasalArea", null, B));
 			xColumn.XAxisColumns.Add(Col("MeanHeight", null, B));
 			Assert.False(offered(xColumn));
+			// A text column draws no curve, so there is no last series to save.
+			Assert.False(offered(Def(ChartType.LineChart, Period, new Column(typeof(HarvestData).GetProperty("Name"), null, TreatmentUnitResultType.Treatment))));
 		}
 
 		[Fact]
