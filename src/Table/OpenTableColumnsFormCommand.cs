@@ -26,6 +26,7 @@ namespace Teldevex.Galrivik.ApplicationLayer.StandVis.Table
 		{
 			SelectTableColumnsForm frm = new SelectTableColumnsForm();
 			DialogResult res = frm.ShowDialog();
+			frm.Dispose();
 			if (res == DialogResult.OK) 
 			{
 				_tablePanel.LoadData();

@@ -625,10 +625,9 @@ namespace Teldevex.Galrivik.ApplicationLayer.StandVis.Table
 
 		public override void ReloadData()
 		{
-			dataGridView1.Rows.Clear();
-			dataGridView1.Columns.Clear();
-            // Nothing is loaded until both a treatment unit and a project exist. The grid is
-            // always cleared first, so a missing unit or project leaves it empty.
+            // Nothing is loaded until both a treatment unit and a project exist, and a missing
+            // unit or project leaves the grid empty. Otherwise LoadData clears it after saving the
+            // widths and sort state, so a reload keeps them.
             _treatmentUnit = _treatmentManager.TreatmentUnit;
             if (_treatmentUnit != null && _project != null)
             {
@@ -636,6 +635,11 @@ namespace Teldevex.Galrivik.ApplicationLayer.StandVis.Table
                 _results = _treatmentManager.TreatmentUnit.CopyResults(_treatmentManager.GetExpectedResultTypes());
                 if (_results != null)
                     LoadData();
+            }
+            else
+            {
+                dataGridView1.Rows.Clear();
+                dataGridView1.Columns.Clear();
             }
 		}
 
